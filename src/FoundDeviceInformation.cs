@@ -47,6 +47,8 @@ namespace DalveVo
          {
          ulong ulValue = 0;
          DevInfo = devInfoNew;
+         Id      = devInfoNew.Id;
+         Name    = devInfoNew.Name;
 
          // If the property is missing or is not a string, Address stays null and AddrInt stays 0.
          // AddrInt also stays 0 when the text fails to parse.
