@@ -79,12 +79,10 @@ namespace DalveVo
       if (iListLen > 0)  // If we have readings left, read the next one
       {
          if( iListLen == iMaxRdngs)  // If the list is completely full, a new reading
-           {                         // overwrites the oldest reading and we point to the next-oldest reading
-           // When full, reading restarts one slot past the write index, wrapping to 0. For
-           // example, capacity 4 with iWrIdx 3 gives iRdIdx 0.
-           iRdIdx = iWrIdx + 1;
-           if (iRdIdx == iMaxRdngs)
-              iRdIdx = 0;
+           {                         // overwrote the oldest reading and we point to the oldest one left
+           // When full, the oldest reading is the one the next write overwrites. For example,
+           // capacity 4 with iWrIdx 3 gives iRdIdx 3.
+           iRdIdx = iWrIdx;
            }
          iListLen--;
 
