@@ -303,6 +303,7 @@ namespace DalveVo
             // 
             this.AutoScaleDimensions = new System.Drawing.SizeF(7F, 15F);
             this.AutoScaleMode = System.Windows.Forms.AutoScaleMode.Font;
+            this.Font = new System.Drawing.Font("Segoe UI", 9F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point);
             this.AutoSize = true;
             this.ClientSize = new System.Drawing.Size(586, 577);
             this.Controls.Add(this.cbAutoConnect);

@@ -4,8 +4,8 @@ namespace DalveVo
 	class TpDispBleAdvItem
 	{
 		private ulong       _addr;
-		private Image[]     _signal = new Image[5];
-		private Image[]     _avail  = new Image[3];
+		private Bitmap[]    _signal = new Bitmap[5];
+		private Bitmap[]    _avail  = new Bitmap[3];
 		private string      _name;
 		private short       _rssi;
 		private AvailState  _availState;
@@ -36,7 +36,8 @@ namespace DalveVo
         {
             get { return _name;  }
         }
-        public Image  Signal
+        // Bitmap rather than Image, so the grid makes image columns under Mono as well
+        public Bitmap Signal
         {
             get 
 			{ 
@@ -51,7 +52,7 @@ namespace DalveVo
 				return _signal[nIdx];  
 			}
         }
-        public Image  Avail
+        public Bitmap Avail
         {
             // Indexes _avail by the enum value, so the AvailState numbers must match the array
             // order set in the constructor.
