@@ -10,7 +10,6 @@ using System.Threading.Tasks;
 using System.Drawing;
 using System.Threading;
 using System.Runtime.CompilerServices;
-using Windows.Networking.NetworkOperators;
 using System.Collections.Generic;
 using static DalveVo.TpFunctions;
 
