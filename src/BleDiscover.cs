@@ -692,7 +692,7 @@ namespace DalveVo
         if (Program.TpKeepLog)
         {
           byte[] addr = BitConverter.GetBytes(args.BluetoothAddress);
-          strAddress = string.Format("{0}:{1}:{2}:{3}:{4}:{5}", addr[0].ToString("X2"), addr[1].ToString("X2"), addr[2].ToString("X2"), addr[3].ToString("X2"), addr[4].ToString("X2"), addr[5].ToString("X2"));
+          strAddress = string.Format("{0}:{1}:{2}:{3}:{4}:{5}", addr[5].ToString("X2"), addr[4].ToString("X2"), addr[3].ToString("X2"), addr[2].ToString("X2"), addr[1].ToString("X2"), addr[0].ToString("X2"));
         }
 #endif
 #if DEBUG
