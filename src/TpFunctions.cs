@@ -250,14 +250,17 @@ namespace DalveVo
             AddLogEntry(string.Format("{0} - {1}", strSource, strMessage));
         }
 
-        // time-stamped here, written in order on the log queue
+        // time-stamped and queued together, so the entries are written in time order
         private void AddLogEntry(string strEntry)
         {
             ErrorLogFile errLogFile = mErrLogFile;
             if (errLogFile != null)
             {
-                string strLine = string.Format("{0:yyyy-MM-dd HH:mm:ss.fff} {1}", DateTime.Now, strEntry);
-                mLogQueue.QueueUserWorkItem(state => errLogFile.FileWriteData((string)state), strLine);
+                lock (mLogQueue)
+                {
+                    string strLine = string.Format("{0:yyyy-MM-dd HH:mm:ss.fff} {1}", DateTime.Now, strEntry);
+                    mLogQueue.QueueUserWorkItem(state => errLogFile.FileWriteData((string)state), strLine);
+                }
             }
         }
 
