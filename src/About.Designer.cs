@@ -50,6 +50,7 @@ namespace DalveVo
             this.txtVersion.Location = new System.Drawing.Point(16, 48);
             this.txtVersion.Name = "txtVersion";
             this.txtVersion.ReadOnly = true;
+            this.txtVersion.TabStop = false;
             this.txtVersion.Size = new System.Drawing.Size(220, 16);
             this.txtVersion.TabIndex = 1;
             // 
@@ -59,6 +60,7 @@ namespace DalveVo
             this.txtBuildDate.Location = new System.Drawing.Point(16, 70);
             this.txtBuildDate.Name = "txtBuildDate";
             this.txtBuildDate.ReadOnly = true;
+            this.txtBuildDate.TabStop = false;
             this.txtBuildDate.Size = new System.Drawing.Size(220, 16);
             this.txtBuildDate.TabIndex = 2;
             // 
