@@ -42,7 +42,6 @@ namespace DalveVo
             this.lblName.Name = "lblName";
             this.lblName.Size = new System.Drawing.Size(130, 25);
             this.lblName.TabIndex = 0;
-            this.lblName.Text = "BluetoothVue";
             // 
             // txtVersion
             // 

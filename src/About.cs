@@ -10,6 +10,7 @@ namespace DalveVo
         public About()
         {
             InitializeComponent();
+            lblName.Text = Application.ProductName;
             txtVersion.Text = string.Format("Version {0}", Properties.Resources.Version);
             txtBuildDate.Text = string.Format("Built {0}", Properties.Resources.BuildDate);
         }

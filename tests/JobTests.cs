@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Threading;
 using System.Threading.Tasks;
 using Microsoft.Win32;
@@ -175,8 +176,9 @@ namespace DalveVo.Tests
                 progRegistry.SetAutoConnectSerial(strOldSerial);
                 progRegistry.SetDefaultFileDir(strOldDir);
                 // Mono's registry saves changed keys a few seconds later, maybe after the tests end
-                Registry.CurrentUser.OpenSubKey("SOFTWARE\\ZalreBex\\BluetoothVue\\DEFAULTS").Flush();
-                Registry.CurrentUser.OpenSubKey("SOFTWARE\\ZalreBex\\BluetoothVue\\LAST_CONNECTED").Flush();
+                RegistryKey regProgKey = (RegistryKey)typeof(ProgRegistry).GetField("_regProgKey", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(progRegistry);
+                regProgKey.OpenSubKey("DEFAULTS").Flush();
+                regProgKey.OpenSubKey("LAST_CONNECTED").Flush();
             }
         }
     }
