@@ -35,7 +35,7 @@ namespace Windows.Devices.Bluetooth
     public class BluetoothLEDevice : IDisposable
     {
         private StandInDevice mDevice;
-        internal readonly Tl3Link mLink;
+        private readonly Tl3Link mLink;
 
         private BluetoothLEDevice(StandInDevice device)
         {

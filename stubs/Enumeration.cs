@@ -209,12 +209,9 @@ namespace Windows.Devices.Enumeration
         {
             return Task.Run(() =>
             {
-                lock (mDevice)
-                {
-                    DeviceUnpairingResult result = new DeviceUnpairingResult(mDevice.IsPaired ? DeviceUnpairingResultStatus.Unpaired : DeviceUnpairingResultStatus.AlreadyUnpaired);
-                    mDevice.IsPaired = false;
-                    return result;
-                }
+                DeviceUnpairingResult result = new DeviceUnpairingResult(mDevice.IsPaired ? DeviceUnpairingResultStatus.Unpaired : DeviceUnpairingResultStatus.AlreadyUnpaired);
+                mDevice.IsPaired = false;
+                return result;
             });
         }
     }
