@@ -663,8 +663,8 @@ namespace DalveVo
                     farrRdngs[i], iarrUnits[i], dtAdj);
                 strLogLine = logRdng.GetRecord();
                 // A failed write shows the error and disconnects. The reading is still added to
-                // the table below.
-                if (!mLogFile.LogFileWriteData(strLogLine, out errLog))
+                // the table below, as are the rest of the batch once the log file is closed.
+                if (mLogFile != null && !mLogFile.LogFileWriteData(strLogLine, out errLog))
                 {
                     //this should block on the MessageBox until the dialog is 
                     //dismissed by the user

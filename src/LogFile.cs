@@ -117,7 +117,15 @@ namespace DalveVo
       if (mstrmWrite == null)
          return;
 
-      mstrmWrite.Close();
+      // A disk that filled up keeps the last lines in the stream, and Close throws as it
+      // pushes them out. LogFileWriteData has reported them already.
+      try
+         {
+         mstrmWrite.Close();
+         }
+      catch (IOException)
+         {
+         }
       // Nulling the stream makes a second close, or a later write, take the early-return paths.
       mstrmWrite = null;
       }
