@@ -1,6 +1,7 @@
 using System;
 using System.ComponentModel;
 using System.Drawing;
+using System.Globalization;
 using System.IO;
 using System.Text;
 using System.Windows.Forms;
@@ -722,7 +723,7 @@ namespace DalveVo
                     {
                         // The reading is parsed back from the record text so the display always
                         // has three decimals. A value that can't be parsed shows "ERR".
-                        float fReading = float.Parse(logRdng.Reading);
+                        float fReading = float.Parse(logRdng.Reading, CultureInfo.InvariantCulture);
                         strReading = string.Format("{0:0.000}", fReading);
                     }
                     catch (Exception ex)

@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 
 namespace DalveVo
    {
@@ -25,9 +26,9 @@ namespace DalveVo
       {
       _model   = strModel;
       _serial  = strSerial;
-      // Uses four decimals, so 23.5 becomes "23.5000", with the current culture's decimal
-      // separator.
-      _reading = String.Format("{0:0.0000}", fReading);
+      // Uses four decimals, so 23.5 becomes "23.5000", always with a point, so a comma
+      // separator can't split the field.
+      _reading = String.Format(CultureInfo.InvariantCulture, "{0:0.0000}", fReading);
       // A units byte of 0 means Celsius; any other value is written as F.
       _units   = (bUnits == 0) ? "C" : "F";
       _time    = String.Format("{0:D2}:{1:D2}:{2:D2}", dtRdng.Hour, dtRdng.Minute, dtRdng.Second);

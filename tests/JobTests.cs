@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Reflection;
@@ -132,7 +133,11 @@ namespace DalveVo.Tests
         [Fact]
         public void LogFileRecordIsWhatOpenReadsBackAndSaveAsWrites()
         {
+            // a comma decimal separator must not split the reading's field
+            CultureInfo oldCulture = CultureInfo.CurrentCulture;
+            CultureInfo.CurrentCulture = new CultureInfo("de-DE");
             LoggedReadingsItem rdng = new LoggedReadingsItem("TL3", "100234", 21.5f, 0, new DateTime(2026, 3, 4, 5, 6, 7));
+            CultureInfo.CurrentCulture = oldCulture;
             LogFileName.GetNewLogFileName("TL3", "100234", out string strFileName);
             LogFile logFile = new LogFile(mstrDir, strFileName, true);
             Assert.True(logFile.LogFileOpenWrite(out string strPath, out string strError), strError);
@@ -141,7 +146,7 @@ namespace DalveVo.Tests
 
             Assert.Matches(@"^\d{4}-\d\d-\d\d_\d\d-\d\d-\d\d_TL3_100234\.csv$", strFileName);
             string strLine = File.ReadAllLines(Path.Combine(mstrDir, strFileName)).Single();
-            Assert.Equal(string.Format("TL3,100234,{0:0.0000},C,05:06:07,03/04/2026", 21.5f), strLine);
+            Assert.Equal("TL3,100234,21.5000,C,05:06:07,03/04/2026", strLine);
             string[] parts = strLine.Split(',');
             Assert.Equal(strLine, new LoggedReadingsItem(parts[0], parts[1], parts[2], parts[3], parts[4], parts[5]).GetRecord());
         }
