@@ -183,6 +183,7 @@ namespace DalveVo
                         mbConnected = false;
                         this.DialogResult = DialogResult.OK;
                         this.Close();
+                        return;
                     }
                 }
                 toolStripStatusLabel.Text = "scanning for Bluetooth devices.";
@@ -321,7 +322,7 @@ namespace DalveVo
             if (msemConn.Wait(0) == true)
             {
                 mbConnected = await TryPairAndConnect(selIdx);
-                selIdx = -1;
+                miSelIdx = -1;
                 // Released before the message box so the user can retry right away.
                 msemConn.Release();
                 if (mbConnected)
@@ -525,6 +526,13 @@ namespace DalveVo
                     Program.TpFcns.AddErrLogEntry("FormAddDonnect TryPairAndConnect", ex.Message);
                 }
                 Debug.WriteLine("TryPairAndConnect - exception: {0}", ex.Message);
+                // A throw skips the end of PairAndConnectItem, so the cancel handlers and
+                // FormClosing that wait on mPairComplete are released here.
+                mbConnecting = false;
+                if (mPairComplete != null)
+                {
+                    mPairComplete.TrySetResult(mbConnected);
+                }
             }
             mPairingTimer.Stop();
             mScanTimer.Start();
@@ -583,8 +591,9 @@ namespace DalveVo
                 // Model and serial are read only after a successful connect.
                 mstrConnModel = await Program.TpFcns.TpGetTl3Model(mstrConnModel);
                 mstrConnSerial = await Program.TpFcns.TpGetTl3Serial(mstrConnSerial);
-                mstrConnId = mblTpDispBleAdvItem[iListIdx].GetDevId();
-                mstrConnName = mblTpDispBleAdvItem[iListIdx].Name;
+                // Taken from the copy, since a rescan may have cleared the list meanwhile.
+                mstrConnId = foundad.GetDevId();
+                mstrConnName = foundad.Name;
             }
             else
             {
