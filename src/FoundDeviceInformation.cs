@@ -50,12 +50,12 @@ namespace DalveVo
          Id      = devInfoNew.Id;
          Name    = devInfoNew.Name;
 
-         // If the property is missing or is not a string, Address stays null and AddrInt stays 0.
+         // If the property is missing, null or not a string, Address stays null and AddrInt stays 0.
          // AddrInt also stays 0 when the text fails to parse.
          try {
             if (devInfoNew.Properties.TryGetValue(strAepDevAddrProperty, out object value))
                {
-               if (value.GetType() == typeof(string))
+               if ((value != null) && (value.GetType() == typeof(string)))
                   {
                   Address = (string)value;
 

@@ -66,6 +66,19 @@ namespace DalveVo.Tests
         }
 
         [Fact]
+        public async Task DeviceWhoseAddressIsNullIsKeptWithoutAnAddress()
+        {
+            string strId = (await ScanAsync(2)).Find(item => item.Name == "TL3 Lab").GetDevId();
+            DeviceInformation devInfo = (await DeviceInformation.FindAllAsync(strId))[0];
+            ((IDictionary<string, object>)devInfo.Properties)["System.Devices.Aep.DeviceAddress"] = null;
+
+            FoundDeviceInformation found = new FoundDeviceInformation(devInfo);
+            Assert.Equal("TL3 Lab", found.Name);
+            Assert.Null(found.Address);
+            Assert.Equal(0UL, found.AddrInt);
+        }
+
+        [Fact]
         public async Task ConnectToADeviceNoLongerFoundGivesTheReason()
         {
             await ScanAsync(2);
