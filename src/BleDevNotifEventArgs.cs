@@ -34,7 +34,7 @@ namespace DalveVo
         if (i < len)
           barrRdng[i] = mbarrRdng[i];
       }
-      return barrRdng.Length;
+      return Math.Min(len, mbarrRdng.Length);
     }
   }
 }
