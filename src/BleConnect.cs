@@ -106,8 +106,7 @@ namespace DalveVo
                 mDevPairingResStatus = result.Status;
                 Debug.WriteLine(string.Format("PairAsync result {0} protection level {1}", result.Status, result.ProtectionLevelUsed));
 
-                // The handler is removed only on the success path; if PairAsync throws, the
-                // subscription stays on this Custom object.
+                // The handler is removed here and, if PairAsync throws, in the catch below.
                 customPairing.PairingRequested -= PairingRequestedHandler;
 
                 Debug.WriteLine(string.Format("PairAsync finish: {0}", mDevPairingResStatus));
@@ -115,6 +114,7 @@ namespace DalveVo
             catch (Exception e)
             {
                 Debug.WriteLine(e.Message);
+                devInfo.Pairing.Custom.PairingRequested -= PairingRequestedHandler;
                 if (Program.TpKeepLog)
                 {
                     BleConnEvent?.Invoke(this, new BleConnEventArgs(BleConnEventArgs.ConnEvent.Pair, e.Message));
@@ -249,7 +249,7 @@ namespace DalveVo
             Debug.WriteLine(string.Format("CreateBleDevice {0}", devInfo.Name));
             if (Program.TpKeepLog)
             {
-                BleConnEvent?.Invoke(this, new BleConnEventArgs(BleConnEventArgs.ConnEvent.Pair, string.Format("Create BLE Device - Name: {0}", devInfo.Name)));
+                BleConnEvent?.Invoke(this, new BleConnEventArgs(BleConnEventArgs.ConnEvent.Connect, string.Format("Create BLE Device - Name: {0}", devInfo.Name)));
             }
             try
             {
@@ -259,11 +259,11 @@ namespace DalveVo
                 {
                     if (bluetoothLeDevice != null)
                     {
-                        BleConnEvent?.Invoke(this, new BleConnEventArgs(BleConnEventArgs.ConnEvent.Pair, string.Format("BluetoothLEDevice.FromIdAsync Name: {0}, status: {1}", bluetoothLeDevice.Name, bluetoothLeDevice.ConnectionStatus.ToString())));
+                        BleConnEvent?.Invoke(this, new BleConnEventArgs(BleConnEventArgs.ConnEvent.Connect, string.Format("BluetoothLEDevice.FromIdAsync Name: {0}, status: {1}", bluetoothLeDevice.Name, bluetoothLeDevice.ConnectionStatus.ToString())));
                     }
                     else
                     {
-                        BleConnEvent?.Invoke(this, new BleConnEventArgs(BleConnEventArgs.ConnEvent.Pair, string.Format("BluetoothLEDevice.FromIdAsync fail")));
+                        BleConnEvent?.Invoke(this, new BleConnEventArgs(BleConnEventArgs.ConnEvent.Connect, string.Format("BluetoothLEDevice.FromIdAsync fail")));
                     }
                 }
             }
@@ -271,7 +271,7 @@ namespace DalveVo
             {
                 if (Program.TpKeepLog)
                 {
-                    BleConnEvent?.Invoke(this, new BleConnEventArgs(BleConnEventArgs.ConnEvent.Pair, string.Format("BluetoothLEDevice.FromIdAsync EXCEPTION {0}", ex.Message)));
+                    BleConnEvent?.Invoke(this, new BleConnEventArgs(BleConnEventArgs.ConnEvent.Connect, string.Format("BluetoothLEDevice.FromIdAsync EXCEPTION {0}", ex.Message)));
                 }
                 Debug.WriteLine(string.Format("FromIdAsync exception: {0}", ex.Message));
                 bluetoothLeDevice = null;

@@ -97,7 +97,7 @@ namespace DalveVo
     {
       bool bSuccess = false;
 
-      await StopDeviceWatcherAsync();
+      bSuccess = await StopDeviceWatcherAsync();
 
       StopBLEAdvertisementWatcher();
 
@@ -620,11 +620,11 @@ namespace DalveVo
       {
 
         timeSpan = args.Timestamp - mtmLastAdvPurge;
-        if (timeSpan.Minutes > 1.0 && msemBleAdvWatcher.Wait(0))
+        if (timeSpan.TotalMinutes > 1.0 && msemBleAdvWatcher.Wait(0))
         {
           mtmLastAdvPurge = args.Timestamp;
 
-          mBleFound.RemoveAll(item => (args.Timestamp - item.TimeLastAdv).Minutes > 0.5);
+          mBleFound.RemoveAll(item => (args.Timestamp - item.TimeLastAdv).TotalMinutes > 0.5);
 
           msemBleAdvWatcher.Release();
         }

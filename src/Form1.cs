@@ -203,7 +203,7 @@ namespace DalveVo
             mdgvLoggedReadings.Columns[4].AutoSizeMode = DataGridViewAutoSizeColumnMode.AllCells;
             mdgvLoggedReadings.Columns[4].ReadOnly = true;
             mdgvLoggedReadings.Columns[4].DefaultCellStyle.Alignment = DataGridViewContentAlignment.BottomCenter;
-            mdgvLoggedReadings.Columns[0].AutoSizeMode = DataGridViewAutoSizeColumnMode.Fill;
+            mdgvLoggedReadings.Columns[5].AutoSizeMode = DataGridViewAutoSizeColumnMode.Fill;
             mdgvLoggedReadings.Columns[5].ReadOnly = true;
             mdgvLoggedReadings.Columns[5].DefaultCellStyle.Alignment = DataGridViewContentAlignment.BottomCenter;
         } //InitLoggedReadings

@@ -56,6 +56,9 @@ namespace DalveVo
          {
          _errMsg = string.Format("Error writing to registry {0} {1} {2} {3}", strSubKey, strName, strValue, error.Message);
          }
+      // The subkey is closed, so each read or write holds no handle past its call.
+      if (result != null)
+         result.Close();
       return bReturn;
       }
 
@@ -90,6 +93,8 @@ namespace DalveVo
          {
          _errMsg = string.Format("Error reading from registry {0} {1} {2}", strSubKey, strName, error.Message);
          }
+      if (result != null)
+         result.Close();
       return bReturn;
       }
 
@@ -115,6 +120,8 @@ namespace DalveVo
          {
          _errMsg = string.Format("Error writing to registry {0} {1} {2} {3}", strSubKey, strName, iValue, error.Message);
          }
+      if (result != null)
+         result.Close();
       return bReturn;
       }
 
@@ -148,6 +155,8 @@ namespace DalveVo
          {
          _errMsg = string.Format("Error reading from registry {0} {1} {2}", strSubKey, strName, error.Message);
          }
+      if (result != null)
+         result.Close();
       return bReturn;
       }
 
