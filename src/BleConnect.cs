@@ -2,8 +2,6 @@ using System;
 using System.Threading.Tasks;
 using Windows.Devices.Bluetooth;
 using Windows.Devices.Enumeration;
-using Windows.Storage.Streams;
-using Windows.Security.Cryptography;
 using System.Diagnostics;
 
 namespace DalveVo

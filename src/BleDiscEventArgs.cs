@@ -1,10 +1,4 @@
 using System;
-using Windows.Devices.Bluetooth;
-using Windows.Devices.Bluetooth.Advertisement;
-using Windows.Devices.Enumeration;
-using Windows.Storage.Streams;
-using Windows.Security.Cryptography;
-using System.Windows;
 
 namespace DalveVo
 {

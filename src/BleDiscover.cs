@@ -4,7 +4,6 @@ using System.Linq;
 using System.Diagnostics;
 using System.Threading;
 using System.Threading.Tasks;
-using System.Text;
 using System.Timers;
 //
 using Windows.Devices.Enumeration;

@@ -3,12 +3,9 @@ using System.ComponentModel;
 using System.Drawing;
 using System.Globalization;
 using System.IO;
-using System.Text;
 using System.Windows.Forms;
 using System.Threading;
 using System.Threading.Tasks;
-
-using Windows.Devices.Enumeration;
 
 namespace DalveVo
 {

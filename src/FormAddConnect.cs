@@ -1,17 +1,11 @@
 using System;
 using System.Windows.Forms;
 using System.ComponentModel;
-using System.Resources;
-using System.Reflection.Emit;
 using System.Diagnostics;
-using System.Linq.Expressions;
-using DalveVo;
 using System.Threading.Tasks;
 using System.Drawing;
 using System.Threading;
-using System.Runtime.CompilerServices;
 using System.Collections.Generic;
-using static DalveVo.TpFunctions;
 
 namespace DalveVo
 {
