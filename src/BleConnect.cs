@@ -55,7 +55,7 @@ namespace DalveVo
         public async Task<Boolean> IsPaired(DeviceInformation devInfo)
         {
             bool bPaired = false;
-            DeviceInformationCollection disclist = await DeviceInformation.FindAllAsync(devInfo.Id);
+            await DeviceInformation.FindAllAsync(devInfo.Id);
             return bPaired;
         }
 

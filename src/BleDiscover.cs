@@ -603,8 +603,6 @@ namespace DalveVo
     void AdvertisementWatcher_Received(BluetoothLEAdvertisementWatcher sender, BluetoothLEAdvertisementReceivedEventArgs args)
     {
       TimeSpan timeSpan;
-      List<Guid> listUuids = new List<Guid>();
-      List<BluetoothLEAdvertisementDataSection> listSections = new List<BluetoothLEAdvertisementDataSection>();
       ulong btAddress = 0;
       string strAddress = "";
       string strName = "";
@@ -651,7 +649,6 @@ namespace DalveVo
         {
           foreach (var element in args.Advertisement.GetSectionsByType(BluetoothLEAdvertisementDataTypes.CompleteLocalName))
           {
-            var sectionType = element.DataType;
             var sectionData = element.Data;
 
             var reader = Windows.Storage.Streams.DataReader.FromBuffer(sectionData);

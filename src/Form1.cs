@@ -103,7 +103,7 @@ namespace DalveVo
                 closeToolStripMenuItem.Enabled = false;
                 newDirToolStripMenuItem.Enabled = false;
                 scanToolStripMenuItem.Enabled = false;
-                disconnectToolStripMenuItem.Enabled = false; ;
+                disconnectToolStripMenuItem.Enabled = false;
                 clearTableToolStripMenuItem.Enabled = false;
                 btnScanDisc.Enabled = false;
                 return;
@@ -137,7 +137,7 @@ namespace DalveVo
             {
                 if (!Program.TpFcns.TpStartLog(out err))
                 {
-                    DialogResult dlgres = MessageBox.Show(err, "Error Log File Error");
+                    MessageBox.Show(err, "Error Log File Error");
                 }
             } //if
 
@@ -389,9 +389,7 @@ namespace DalveVo
         {
             UpdateControls(ProgramStates.Scan);
             toolStripStatusLabelForm1.Text = "Scanning for available TL3s";
-            string unusedId = "";
-            string unusedName = "";
-            if(await OpenScanDialog(NoAutoConnect, unusedId, unusedName, NewLog))
+            if(await OpenScanDialog(NoAutoConnect, "", "", NewLog))
             {
                 mbScanTimerComputeTl3Corr = true;
             }
@@ -450,9 +448,7 @@ namespace DalveVo
             else if((mProgState == ProgramStates.Disconnected) ||
                 (mProgState == ProgramStates.Startup)) //disconnected
             {
-                string unusedId = "";
-                string unusedName = "";
-                if (await OpenScanDialog(NoAutoConnect, unusedId, unusedName, NewLog))
+                if (await OpenScanDialog(NoAutoConnect, "", "", NewLog))
                 {
                     mbScanTimerComputeTl3Corr = true;
                 }
@@ -479,7 +475,7 @@ namespace DalveVo
                     // NUL characters are trimmed from both ends so they stay out of the log file
                     // name and the display.
                     strModel = formAddConnect.ConnectedModel().Trim('\0');
-                    strSerial = formAddConnect.ConnectedSerial().Trim('\0'); ;
+                    strSerial = formAddConnect.ConnectedSerial().Trim('\0');
                     if (CreateOpenLogFile(strModel, strSerial, out strOpenFileErrMsg))
                     {
                         status = true;
@@ -631,7 +627,7 @@ namespace DalveVo
             //log file error check
             if (mLogFile == null)
             {
-                DialogResult dlgres = MessageBox.Show("Error writing to log file", "File Error");
+                MessageBox.Show("Error writing to log file", "File Error");
                 toolStripStatusLabelForm1.Text = string.Format("Log File error - disconnecting from the TL3");
                 toolStripStatusLabelForm1.Invalidate();
                 statusStripForm1.Update();
@@ -666,7 +662,7 @@ namespace DalveVo
                 {
                     //this should block on the MessageBox until the dialog is 
                     //dismissed by the user
-                    DialogResult dlgres = MessageBox.Show(errLog, "Log File Error");
+                    MessageBox.Show(errLog, "Log File Error");
                     //if this is the 1st disconnect to run, stop and do the disconnect
                     //- the connection will be gone already
                     if (msemDisconnect.Wait(0))
@@ -834,8 +830,7 @@ namespace DalveVo
                 }
                 // If the device date is out of range, the reading is stamped with the current PC
                 // time and the offset is not applied.
-                DateTime currTime = DateTime.Now;
-                return currTime;
+                return DateTime.Now;
             }
         } //AdjustDateTime
 

@@ -247,7 +247,7 @@ namespace DalveVo
                     if (rFound == false)
                     {
                         // the tl3 doesn't exist in the list, add to list.
-                        mblTpDispBleAdvItem.Add(new TpDispBleAdvItem((TpBleAdvItem)foundad));
+                        mblTpDispBleAdvItem.Add(new TpDispBleAdvItem(foundad));
                     }
                 }
                 // One refresh pushes all the in-place item updates to the grid.
