@@ -110,7 +110,7 @@ namespace DalveVo
     private bool StartDeviceWatcher()
     {
       bool bSuccess = false;
-      DeviceWatcherStatus prevStatus;
+      DeviceWatcherStatus devWatcherStatus;
 
       if (mDevWatcher != null)
       {
@@ -148,9 +148,9 @@ namespace DalveVo
       mDevWatcher.Stopped += DeviceWatcher_Stopped;
 
       mDevWatcher.Start();
-      prevStatus = mDevWatcher.Status;
+      devWatcherStatus = mDevWatcher.Status;
 
-      if (prevStatus == DeviceWatcherStatus.Created || prevStatus == DeviceWatcherStatus.Started || prevStatus == DeviceWatcherStatus.EnumerationCompleted)
+      if (devWatcherStatus == DeviceWatcherStatus.Created || devWatcherStatus == DeviceWatcherStatus.Started || devWatcherStatus == DeviceWatcherStatus.EnumerationCompleted)
       {
         bSuccess = true;
       }
@@ -180,7 +180,7 @@ namespace DalveVo
     // Start BLE Advertisement Watcher
     private bool StartBLEAdvertisementWatcher()
     {
-      BluetoothLEAdvertisementWatcherStatus wss;
+      BluetoothLEAdvertisementWatcherStatus advWatcherStatus;
       bool bSuccess = false;
 
       if (mBleAdvWatcher != null)
@@ -206,9 +206,9 @@ namespace DalveVo
 
       mBleAdvWatcher.Start();
 
-      wss = mBleAdvWatcher.Status;
+      advWatcherStatus = mBleAdvWatcher.Status;
 
-      if (wss == BluetoothLEAdvertisementWatcherStatus.Created || wss == BluetoothLEAdvertisementWatcherStatus.Started)
+      if (advWatcherStatus == BluetoothLEAdvertisementWatcherStatus.Created || advWatcherStatus == BluetoothLEAdvertisementWatcherStatus.Started)
       {
         bSuccess = true;
       }
@@ -608,7 +608,7 @@ namespace DalveVo
       string strName = "";
 
       bool dataPresenceDevUuid = false;
-      bool isTlAddress = false;
+      bool hasName = false;
 
       bool found = false;
 
@@ -662,10 +662,10 @@ namespace DalveVo
 
         if (strName.Length > 0)
         {
-          isTlAddress = true;
+          hasName = true;
         }
 
-        if (dataPresenceDevUuid == false && isTlAddress == false)
+        if (dataPresenceDevUuid == false && hasName == false)
         {
           return;
         }

@@ -576,14 +576,14 @@ namespace DalveVo
             // One tick collects at most 20 buffered readings. All eight arrays are filled in
             // parallel by index, and only the first iNumRet entries are valid.
             float[] farrRdngs = new float[20];
-            byte[] iarrUnits = new byte[20];
-            byte[] iarrHr = new byte[20];
-            byte[] iarrMin = new byte[20];
-            byte[] iarrSec = new byte[20];
-            byte[] iarrYr = new byte[20];
-            byte[] iarrMo = new byte[20];
-            byte[] iarrDay = new byte[20];
-            int iNumRet = Program.TpFcns.TpGetRdngs(farrRdngs, iarrUnits, iarrYr, iarrMo, iarrDay, iarrHr, iarrMin, iarrSec, 20);
+            byte[] barrUnits = new byte[20];
+            byte[] barrHr = new byte[20];
+            byte[] barrMin = new byte[20];
+            byte[] barrSec = new byte[20];
+            byte[] barrYr = new byte[20];
+            byte[] barrMo = new byte[20];
+            byte[] barrDay = new byte[20];
+            int iNumRet = Program.TpFcns.TpGetRdngs(farrRdngs, barrUnits, barrYr, barrMo, barrDay, barrHr, barrMin, barrSec, 20);
             if (iNumRet > 0)
             {
                 miConnTimeout = 0;
@@ -620,8 +620,8 @@ namespace DalveVo
             {
                 // The last returned reading is used to measure the offset. The year arrives as an
                 // offset from 2000.
-                InitDateTimeCorrection(iarrYr[iNumRet - 1] + 2000, iarrMo[iNumRet - 1], iarrDay[iNumRet - 1], iarrHr[iNumRet - 1],
-                    iarrMin[iNumRet - 1], iarrSec[iNumRet - 1]);
+                InitDateTimeCorrection(barrYr[iNumRet - 1] + 2000, barrMo[iNumRet - 1], barrDay[iNumRet - 1], barrHr[iNumRet - 1],
+                    barrMin[iNumRet - 1], barrSec[iNumRet - 1]);
             } //if
 
             //log file error check
@@ -651,10 +651,10 @@ namespace DalveVo
             string strReading = "";
             for (int i = 0; i < iNumRet; i++)
             {
-                DateTime dtAdj = AdjustDateTime(iarrYr[i] + 2000, iarrMo[i], iarrDay[i], iarrHr[i],
-                    iarrMin[i], iarrSec[i]);
+                DateTime dtAdj = AdjustDateTime(barrYr[i] + 2000, barrMo[i], barrDay[i], barrHr[i],
+                    barrMin[i], barrSec[i]);
                 LoggedReadingsItem logRdng = new LoggedReadingsItem(mstrLastSavedConnectionModel, mstrLastSavedConnectionSerial,
-                    farrRdngs[i], iarrUnits[i], dtAdj);
+                    farrRdngs[i], barrUnits[i], dtAdj);
                 strLogLine = logRdng.GetRecord();
                 // A failed write shows the error and disconnects. The reading is still added to
                 // the table below, as are the rest of the batch once the log file is closed.
@@ -790,12 +790,12 @@ namespace DalveVo
         } //ReconnectAsync
 
         //calculate how far off the tl3's internal clock is from the computer time
-        private void InitDateTimeCorrection(int iarrYr, int iarrMo, int iarrDay, int iarrHr, int iarrMin, int iarrSec)
+        private void InitDateTimeCorrection(int iYr, int iMo, int iDay, int iHr, int iMin, int iSec)
         {
             DateTime rdngTime;
             try
             {
-                rdngTime = new DateTime(iarrYr, iarrMo, iarrDay, iarrHr, iarrMin, iarrSec);
+                rdngTime = new DateTime(iYr, iMo, iDay, iHr, iMin, iSec);
             }
             catch (ArgumentOutOfRangeException ex)
             {
@@ -815,11 +815,11 @@ namespace DalveVo
         } //InitDateTimeCorrection
 
         //adjust the current TL3 reading by the time difference
-        private DateTime AdjustDateTime(int iarrYr, int iarrMo, int iarrDay, int iarrHr, int iarrMin, int iarrSec)
+        private DateTime AdjustDateTime(int iYr, int iMo, int iDay, int iHr, int iMin, int iSec)
         {
             try
             {
-                DateTime rdngTime = new DateTime(iarrYr, iarrMo, iarrDay, iarrHr, iarrMin, iarrSec);
+                DateTime rdngTime = new DateTime(iYr, iMo, iDay, iHr, iMin, iSec);
                 return rdngTime.Add(mtsTl3Corr);
             }
             catch (Exception ex)

@@ -211,7 +211,7 @@ namespace DalveVo
         private async void ScanTimer_Tick(object sender, EventArgs e)
         {
             List<TpBleAdvItem> objTpFoundDevs = new List<TpBleAdvItem>();
-            bool rFound = false;
+            bool bFound = false;
 
             // A result of -1 means the query failed. The list is then left as it was.
             if (Program.TpFcns.TpGetAvailTl3(objTpFoundDevs) != -1)
@@ -228,7 +228,7 @@ namespace DalveVo
                 {
                     // Reset for each found device, so a match for an earlier device does not
                     // suppress the add.
-                    rFound = false;
+                    bFound = false;
                     // go through list of TL3 we've found in the past, even though they may not currently be avail
                     foreach (TpDispBleAdvItem oldad in mblTpDispBleAdvItem)
                     {
@@ -239,12 +239,12 @@ namespace DalveVo
                             oldad.UpdAvailState(TpDispBleAdvItem.AvailState.AVAILABLE);
                             oldad.UpdRssi(foundad.Rssi);
                             oldad.UpdName(foundad.Name);
-                            rFound = true;
+                            bFound = true;
                             break;
                         }
                     }
                     // the dev isn't in the list of TL3 found in the past, add it.
-                    if (rFound == false)
+                    if (bFound == false)
                     {
                         // the tl3 doesn't exist in the list, add to list.
                         mblTpDispBleAdvItem.Add(new TpDispBleAdvItem(foundad));

@@ -25,14 +25,14 @@ namespace DalveVo
 
     public bool SetDate(byte[] barrDate)
     {
-      bool fValErr = false;
+      bool bSuccess = false;
 
       // An unchanged date returns true without taking the semaphore, so repeated identical dates
       // cost no wait. The array needs at least three bytes, or this throws.
       if ((barrDate[0]==mbarrDate[0]) && (barrDate[1]==mbarrDate[1]) &&
           (barrDate[2]==mbarrDate[2]))
       {
-        fValErr = true;
+        bSuccess = true;
       }
       else
       {
@@ -42,7 +42,7 @@ namespace DalveVo
           mbarrDate[0] = barrDate[0];
           mbarrDate[1] = barrDate[1];
           mbarrDate[2] = barrDate[2];
-          fValErr = true;
+          bSuccess = true;
           msemDate.Release();
         }
         else
@@ -51,7 +51,7 @@ namespace DalveVo
         }
       }
 
-      return fValErr;
+      return bSuccess;
     }
 
     /// <summary>
@@ -60,14 +60,14 @@ namespace DalveVo
     /// </summary>
     public bool GetDate(ref byte bYear, ref byte bMonth, ref byte bDay)
     {
-      bool fValErr = false;
+      bool bSuccess = false;
 
       if (msemDate.Wait(SemWaitMs))
       {
         bYear  = mbarrDate[0];
         bMonth = mbarrDate[1];
         bDay   = mbarrDate[2];
-        fValErr = true;
+        bSuccess = true;
         msemDate.Release();
       }
       else
@@ -75,7 +75,7 @@ namespace DalveVo
         Debug.WriteLine("ERROR: msemDate in GetDate");
       }
 
-      return fValErr;
+      return bSuccess;
     }
   }
 }

@@ -39,18 +39,18 @@ namespace DalveVo
       {
       int      iLen;
       char[]   chArr;
-      byte     by, byRef, byMax, hr, bMatchColon;
+      byte     byDigitMin, byDigitMax, byHexMax, byHexMin, byColon;
       bool     bGood = true;
 
       iLen = strAddr.Length;
       if (iLen < 17)
          return false;
 
-      by       = System.Convert.ToByte('0');  // Numerals '0' - '9'
-      byRef    = System.Convert.ToByte('9');
-      hr       = System.Convert.ToByte('A');
-      byMax    = System.Convert.ToByte('F');  // Hex digits   'A' - 'F' 
-      bMatchColon = System.Convert.ToByte(':');   // colon
+      byDigitMin = System.Convert.ToByte('0');  // Numerals '0' - '9'
+      byDigitMax = System.Convert.ToByte('9');
+      byHexMin   = System.Convert.ToByte('A');
+      byHexMax   = System.Convert.ToByte('F');  // Hex digits   'A' - 'F' 
+      byColon    = System.Convert.ToByte(':');   // colon
 
       chArr = strAddr.ToUpper().ToCharArray();
       // Convert.ToByte throws OverflowException for characters above 0xFF. That exception is
@@ -60,18 +60,18 @@ namespace DalveVo
          for (var i = 0; i < iLen; i++)
             {
             var b = System.Convert.ToByte(chArr[i]);
-            if ((b <= byRef) && (b >= by))
+            if ((b <= byDigitMax) && (b >= byDigitMin))
                {
                ulAddr *= 16;
-               ulAddr += (ulong)b - by;
+               ulAddr += (ulong)b - byDigitMin;
                }
-            else if ((b <= byMax) && (b >= hr))
+            else if ((b <= byHexMax) && (b >= byHexMin))
                {
                ulAddr *= 16;
-               ulAddr += (((ulong)b - hr) + 10);
+               ulAddr += (((ulong)b - byHexMin) + 10);
                }
             else
-               if (b != bMatchColon)   { bGood = false; } // a colon is just ignored
+               if (b != byColon)   { bGood = false; } // a colon is just ignored
             }
          }
       catch (System.OverflowException error)
